@@ -42,9 +42,9 @@ public class LDAIManager : MonoBehaviour {
         if (combatantLists == null)
         {
             combatantLists = new Dictionary<EFaction, List<LDCombatComponent>>();
-            // Fills one list per faction from player up to COUNT, so every faction key exists
+            // Fills one list per faction from player up to MAX, so every faction key exists
             // before anything is looked up.
-            for(EFaction i=EFaction.player; i<EFaction.COUNT; i++)
+            for(EFaction i=EFaction.player; i<EFaction.MAX; i++)
             {
                 combatantLists[i] = new List<LDCombatComponent>();
             }
@@ -63,7 +63,7 @@ public class LDAIManager : MonoBehaviour {
         if (combatantLists == null)
         {
             combatantLists = new Dictionary<EFaction, List<LDCombatComponent>>();
-            for (EFaction i = EFaction.player; i < EFaction.COUNT; i++)
+            for (EFaction i = EFaction.player; i < EFaction.MAX; i++)
             {
                 combatantLists[i] = new List<LDCombatComponent>();
             }
@@ -118,7 +118,7 @@ public class LDAIManager : MonoBehaviour {
 
         if (combatantLists != null)
         {
-            for (EFaction i = EFaction.player; i < EFaction.COUNT; i++)
+            for (EFaction i = EFaction.player; i < EFaction.MAX; i++)
             {
                 combatantLists[i].RemoveAll(a => a.gameObject == o);
             }

@@ -25,7 +25,7 @@ public class LDBaseCreatureAI : LDGameActor
 	private float fTimeUntilChangeFromChillin = 1f;
 	private float fStuckTime;
 	private float fAintGotShitToDoTimer;
-	private GameManager theGame;
+	protected GameManager theGame;
 
 	protected LDGameActor myAnchorActor;
 

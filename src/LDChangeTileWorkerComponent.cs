@@ -64,7 +64,7 @@ public class LDChangeTileWorkerComponent : LDAIDoActionComponent
 				}
 
 				ETerrainType thisType = theGame.theWorld.GetTerrainForTile(x, y);
-				if (thisType != ETerrainType.none)
+				if (thisType != ETerrainType.empty_space)
 				{
 					continue;
 				}
@@ -173,7 +173,7 @@ public class LDChangeTileWorkerComponent : LDAIDoActionComponent
 		{
 			int idxOtherTile = theGame.theWorld.GetTileNeighborIndex(idxTargetTileToConvert, eCompass);
 			ETerrainType tMyTerrain = theGame.theWorld.GetTerrainForTile(idxOtherTile);
-			if (tMyTerrain == ETerrainType.none)
+			if (tMyTerrain == ETerrainType.empty_space)
 			{
 				idxTargetTileToConvert = idxOtherTile;
 				foundMe = true;

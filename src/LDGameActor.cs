@@ -111,7 +111,7 @@ public class LDGameActor : MonoBehaviour
 		Vector3 cameraPos = mainCamera.transform.position;
 		// Screen position is the camera's transform plus the actor's offset from the camera's
 		// world position, so actors move with the camera.
-		cameraPos += (vWorldPos - mainCamera.GetWorldPosition());
+		cameraPos += (vWorldPos - (Vector3)mainCamera.GetWorldPosition());
 		cameraPos.y += fDistanceFromGround;
 		cameraPos.z = ZSortValue;
 		

@@ -1,15 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public enum EAICombatMovementBehavior
-{
-	go_ham,
-	stay_near_ally,
-	stay_near_anchor_point,
-	destroy_landmarks
-}
-
-
 /// <summary>
 /// AI action that picks a combat target, moves according to CombatBehavior, and fires its weapons
 /// when in range.

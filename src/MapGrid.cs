@@ -35,7 +35,7 @@ public class MapGrid {
 	{
 		// Relies on the enum keeping each montage's values contiguous between its begin and end
 		// markers.
-		return ( t >= ETextureID.hanging_edge_montage_begin && t <= ETextureID.hanging_edge_montage_end );
+		return ( t >= ETextureID.bottom_edge && t <= ETextureID.grass_below_max );
 	}
 	public bool IsEmptySpace(ETextureID t)
 	{
@@ -43,11 +43,11 @@ public class MapGrid {
 	}
 	public bool IsGrass(ETextureID t)
 	{
-		return ( t >= ETextureID.grass_sprite_begin && t <= ETextureID.grass_sprite_end );
+		return ( t >= ETextureID.grass && t <= ETextureID.grass_alt_max );
 	}
 	public bool IsWater(ETextureID t)
 	{
-		return ( t >= ETextureID.water_montage_begin_idx && t <= ETextureID.water_montage_end_idx );
+		return ( t >= ETextureID.water && t <= ETextureID.water_top_max );
 	}
 	public bool IsOKToBorderWater(ETextureID t)
 	{
@@ -59,22 +59,22 @@ public class MapGrid {
 		{
 		case ETerrainType.grass:
 			// Random.Range with ints excludes the upper bound, hence the +1 to include
-			// grass_sprite_end.
-			return (ETextureID)Random.Range( (int)ETextureID.grass_sprite_begin, (int)ETextureID.grass_sprite_end + 1);
+			// grass_alt_max.
+			return (ETextureID)Random.Range( (int)ETextureID.grass, (int)ETextureID.grass_alt_max + 1);
 
 		case ETerrainType.water:
-			// Only the first four water textures are picked, e.g. begin_idx through begin_idx + 3.
-			return (ETextureID)Random.Range( (int)ETextureID.water_montage_begin_idx, (int)ETextureID.water_montage_begin_idx + 4);
+			// Only the first four water textures are picked, water through water + 3.
+			return (ETextureID)Random.Range( (int)ETextureID.water, (int)ETextureID.water + 4);
 
 		case ETerrainType.edge:
 			// Skips the first four hanging edge textures and picks from the next four.
-			return (ETextureID)Random.Range( (int)ETextureID.hanging_edge_montage_begin + 4, (int)ETextureID.hanging_edge_montage_begin + 8);
+			return (ETextureID)Random.Range( (int)ETextureID.bottom_edge + 4, (int)ETextureID.bottom_edge + 8);
 
 		case ETerrainType.bottom_edge:
-			return (ETextureID)Random.Range( (int)ETextureID.hanging_bottom_edge_montage_begin, (int)ETextureID.hanging_bottom_edge_montage_begin + 4);
+			return (ETextureID)Random.Range( (int)ETextureID.bottom_edge, (int)ETextureID.bottom_edge + 4);
 
 		case ETerrainType.water_top_edge:
-			return (ETextureID)Random.Range( (int)ETextureID.water_top_edge_montage_idx + 0, (int)ETextureID.water_top_edge_montage_idx + 4 );
+			return (ETextureID)Random.Range( (int)ETextureID.water_top_min + 0, (int)ETextureID.water_top_min + 4 );
 
 		case ETerrainType.empty_space:
 			return ETextureID.empty_space;
@@ -244,7 +244,7 @@ public class MapGrid {
 
 				if(fLerp < fDensity)
 				{
-					SetTile(j, i, (ETextureID)Random.Range((int)ETextureID.grass_sprite_begin, (int)ETextureID.grass_sprite_end + 1));
+					SetTile(j, i, (ETextureID)Random.Range((int)ETextureID.grass, (int)ETextureID.grass_alt_max + 1));
 				}
 			}
 		}
@@ -345,7 +345,7 @@ public class MapGrid {
 		for(int i = 0; i < changeTiles.Count; i ++)
 		{
 			int changeAt = changeTiles[i];
-			listWorldTiles[changeAt] = (ETextureID)Random.Range((int)ETextureID.water_montage_begin_idx, (int)ETextureID.water_montage_begin_idx + 4);
+			listWorldTiles[changeAt] = (ETextureID)Random.Range((int)ETextureID.water, (int)ETextureID.water + 4);
 		}
 	}
 
@@ -385,7 +385,7 @@ public class MapGrid {
 
 		if(bAllSurroundingAreEmptyOrWater)
 		{
-			SetTile(iLakeTileID, (ETextureID)Random.Range((int)ETextureID.water_montage_begin_idx, (int)ETextureID.water_montage_begin_idx + 4));
+			SetTile(iLakeTileID, (ETextureID)Random.Range((int)ETextureID.water, (int)ETextureID.water + 4));
 
 			for(ECompassDirection dir = ECompassDirection.north; dir < ECompassDirection.NUM_DIRECTIONS; dir ++)
 			{
