@@ -22,6 +22,7 @@ public class UI_GameOver : TM_UI_Base
 		{
 			bFirstUpdate = false;
 			TurnOff();
+			return;
 		}
 		
 		txtInformation.text = "Your planet was:\n\n<size=48>" + theGame.GetSizeOfPlanetString() + "</size>\n\nFinal Score";

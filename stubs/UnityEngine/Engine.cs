@@ -33,9 +33,10 @@ namespace UnityEngine
 		/// <summary>Exceptions thrown by scripts; like Unity, the loop logs them and goes on.</summary>
 		public static int exceptionCount { get; private set; }
 
-		/// <summary>Empties the scene and resets time, input, physics, prefs and audio: a fresh start.</summary>
+		/// <summary>Ends the scene's objects and resets time, input, physics, prefs and audio: a fresh start.</summary>
 		public static void Reset()
 		{
+			listObjects.ForEach(DestroyNow);
 			listObjects.Clear();
 			listPendingStart.Clear();
 			listRoutines.Clear();
