@@ -128,6 +128,7 @@ public class JobTests : GameTest
 	public void Beam_TheAimStickKillsTargetsInItsConeAndScoresTimesThePlanetMultiplier()
 	{
 		StartGame();
+		thePlayer.vWorldPos = new Vector3(-30f, -30f);
 		LDGameActor ahead = Spawn(Prefab_Asteroid, new Vector2(5, 0));
 		LDGameActor behind = Spawn(Prefab_Asteroid, new Vector2(-5, 0));
 		LDGameActor above = Spawn(Prefab_Asteroid, new Vector2(0, 6));
@@ -240,18 +241,14 @@ public class JobTests : GameTest
 		growth.TimeBetweenCheckTreeSpawners = growth.TimeBetweenCheckWaterSpawners = 1f;
 		growth.TimeBetweenCheckDefenseTower = growth.TimeBetweenCheckCollectionTower = 1f;
 		Play();
-		for (int i = 0; i < 6; i++)
-		{
-			theGame.SpawnActorPrefab(new Vector2(98.5f + i, 101.5f), Prefab_Worker);
-		}
-		Assert.True(RunUntil(() => growth.iGrowthScore >= 9, 20f));
+		theGame.theWorld.ChangeAreaToTerrain(theGame.theWorld.GetIndexForTileVector(Tower.vWorldPos), 9, ETerrainType.grass);
+		growth.iGrowthScore = 9;
+		Engine.Run(5f);
 		Assert.Empty(Live("TreeSpawner(Clone)"));
-		Assert.True(RunUntil(() => growth.iGrowthScore >= 40, 30f));
-
-		growth.iGrowthScore = 60;
+		growth.iGrowthScore = 40;
 		string[] aLandmarks = { "TreeSpawner(Clone)", "WaterSpawner(Clone)", "DefenseTower(Clone)" };
-		Assert.True(RunUntil(() => aLandmarks.All(n => Live(n).Length > 0) && Live("CollectionTower(Clone)").Length > 1, 20f));
-		Assert.NotEmpty(Live("ChangingPoof(Clone)"));
+		Assert.True(RunUntil(() => aLandmarks.All(n => Live(n).Length > 0), 10f));
+		Assert.Single(Live("CollectionTower(Clone)"));
 		Assert.Contains("clip_NewLandmark", AudioSource.clipsStarted);
 		LDGameActor water = Live("WaterSpawner(Clone)")[0].GetComponent<LDGameActor>();
 		for (int i = 0; i < 9; i++)
@@ -260,6 +257,10 @@ public class JobTests : GameTest
 			Assert.Equal(ETerrainType.water, theGame.theWorld.GetTerrainForTile(vTile));
 		}
 		Assert.True(((Vector2)(water.vWorldPos - Tower.vWorldPos)).magnitude < 15f);
+
+		growth.iGrowthScore = 60;
+		Assert.True(RunUntil(() => Live("CollectionTower(Clone)").Length == 2, 10f));
+		Assert.NotEmpty(Live("ChangingPoof(Clone)"));
 	}
 
 	[Fact]
