@@ -1,6 +1,7 @@
 // The start: builds the scene (GameScene), loads it through the engine stand-in and plays it from
 // commands read one a line from standard input, until the input ends or the game quits.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -109,9 +110,7 @@ public static class Program
 			{
 				continue;
 			}
-			var groups = trPanel.GetComponentsInChildren<TMP_Text>()
-				.Where(t => t.enabled && t.color.a > 0f && !string.IsNullOrEmpty(t.text))
-				.GroupBy(t => t.transform.parent);
+			var groups = VisibleTexts(trPanel).GroupBy(t => t.transform.parent);
 			foreach (var group in groups)
 			{
 				Console.WriteLine("  " + trPanel.gameObject.name + ": " + string.Join(" | ", group.Select(t => Regex.Replace(Regex.Replace(t.text, "<[^>]*>", ""), @"\s+", " ").Trim())));
@@ -122,5 +121,11 @@ public static class Program
 			Console.WriteLine("  sounds: " + string.Join(", ", AudioSource.clipsStarted));
 			AudioSource.clipsStarted.Clear();
 		}
+	}
+
+	/// <summary>The texts of a panel that show: enabled, not fully transparent and not empty.</summary>
+	public static IEnumerable<TMP_Text> VisibleTexts(Transform trPanel)
+	{
+		return trPanel.GetComponentsInChildren<TMP_Text>().Where(t => t.enabled && t.color.a > 0f && !string.IsNullOrEmpty(t.text));
 	}
 }

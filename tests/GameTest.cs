@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using Rewired;
-using TMPro;
 using UnityEngine;
 using Xunit;
 
@@ -76,8 +75,7 @@ public abstract class GameTest : IDisposable
 	protected static string Screen(string strPanel)
 	{
 		GameObject goPanel = GameObject.Find(strPanel);
-		return goPanel == null ? "" : string.Join(" | ", goPanel.GetComponentsInChildren<TMP_Text>()
-			.Where(t => t.enabled && t.color.a > 0f && !string.IsNullOrEmpty(t.text)).Select(t => t.text));
+		return goPanel == null ? "" : string.Join(" | ", Program.VisibleTexts(goPanel.transform).Select(t => t.text));
 	}
 
 	protected static bool RunUntil(Func<bool> condition, float fSeconds)
