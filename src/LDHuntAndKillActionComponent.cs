@@ -107,6 +107,7 @@ public class LDHuntAndKillActionComponent : LDAIDoActionComponent
 	{
 		if(myCombatTarget == null || myCombatTarget.IsDead())
 		{
+			myCombatTarget = null;
 			// A new target is searched within 120 units only when the current one is missing or
 			// dead.
 			LDCombatComponent newTarget = theGame.theAIManager.GetClosestTarget(this.myOwningActor.Faction, 120.0f, myOwningActor.vWorldPos, CanTargetNonCombatants);

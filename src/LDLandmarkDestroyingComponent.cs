@@ -52,10 +52,11 @@ public class LDLandmarkDestroyingComponent : MonoBehaviour
 		if(myLandmarkTarget == null || myLandmarkTarget.IsDead())
 		{
 			this.bFoomingLandmark = false;
+			this.myDeathRay.DisableBeam();
 			myLandmarkTarget = myActionComponent.GetLandmarkTarget();
 		}
 
-		if(this.myLandmarkTarget != null)
+		if(this.myLandmarkTarget != null && !this.myLandmarkTarget.IsDead())
 		{
 			if(this.bFoomingLandmark)
 			{

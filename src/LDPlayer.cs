@@ -22,6 +22,7 @@ public class LDPlayer : LDGameActor {
 		base.Awake();
 
 		myRewiredPlayer = Rewired.ReInput.players.GetPlayer(0);
+		myCombatComponent = GetComponent<TM_CombatComponent>();
 	}
 	
 	protected override void Start () 

@@ -71,9 +71,9 @@ public class LDTerrainManager : MonoBehaviour
 	
     private void BuildMesh()
     {
-		// The mesh is built once; later calls to GenerateWorld keep the first mesh, so its size
-		// stays fixed even if the screen size changes.
-		if ( myMesh != null ) { return; }
+		// The mesh is built once and kept by later calls to GenerateWorld, unless the screen size
+		// has changed its tile counts.
+		if ( myMesh != null && newUV.Length == iMeshWidthInTiles*iMeshHeightInTiles*4 ) { return; }
 
 	    myMesh = new Mesh();
 		myFilter.mesh = myMesh;

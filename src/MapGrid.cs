@@ -301,7 +301,7 @@ public class MapGrid {
 		// An off-map tile above gives bad_value, so no top edge is added on the top row.
 		if(IsEmptySpace(tAtLoc1) || IsHangingEdgeTile(tAtLoc1) || IsGrass(tAtLoc1))
 		{
-			listWorldTiles[iChangeTileIdx] = GetRandomTextureForTerrain(ETerrainType.water_top_edge);
+			SetTile(iChangeTileIdx, GetRandomTextureForTerrain(ETerrainType.water_top_edge));
 		}
 		int bottomLoc1 = iChangeTileIdx - iWorldSizeX;
 		

@@ -49,7 +49,7 @@ public class UI_EnterName : TM_UI_Base
 	
 	void UpdateName( string s )
 	{
-		if ( !string.IsNullOrEmpty( s ) )
+		if ( !string.IsNullOrEmpty( s ) && s.Trim( '*' ).Length > 0 )
 		{
 			// Asterisks are removed from the name before it is shown and saved.
 			s = s.Replace( "*", string.Empty );

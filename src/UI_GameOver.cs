@@ -2,7 +2,7 @@ using UnityEngine;
 using TMPro;
 
 /// <summary>
-/// Shows the final planet size and score; holding fire leaves the screen.
+/// Shows the final planet size and score; pressing fire leaves the screen.
 /// </summary>
 public class UI_GameOver : TM_UI_Base
 {
@@ -29,7 +29,7 @@ public class UI_GameOver : TM_UI_Base
 		txtScore.text = theGame.GetScore().ToString();
 
 		//	Press fire button to submit high score
-		if ( theGame.thePlayer.myRewiredPlayer.GetButton( "FireWeapon" ) )
+		if ( theGame.thePlayer.myRewiredPlayer.GetButtonDown( "FireWeapon" ) )
 		{
 			OnClick_Submit();
 		}

@@ -332,6 +332,13 @@ public class JobTests : GameTest
 		Assert.True(RunUntil(() => worker == null, 8f));
 		Engine.Step();
 		Assert.Contains("Your planet is under attack!", Screen("UI_Gameplay"));
+
+		// A dead target with nothing else in range is dropped, not chased.
+		worker = Spawn(Prefab_Worker, new Vector2(-100, -100));
+		worker.TimeToDestroyAfterDying = 60f;
+		LDHuntAndKillActionComponent hunt = Spawn(Prefab_Redstar, new Vector2(-104, -100)).GetComponent<LDHuntAndKillActionComponent>();
+		Assert.True(RunUntil(() => worker.IsDead(), 8f));
+		Assert.True(RunUntil(() => hunt.GetTargetActor() == null, 3f));
 	}
 
 	[Fact]
@@ -383,11 +390,17 @@ public class JobTests : GameTest
 		Spawn(Prefab_Asteroid, new Vector2(0, 20));
 		Engine.Step();
 		Live("Asteroid(Clone)").Last().GetComponent<LDGameActor>().TakeDamage(1000f, thePlayer);
+		input.SetButton("FireWeapon", true);
+		Engine.Step();
 		thePlayer.TakeDamage(50f, null);
 		Engine.Step();
 		Assert.Equal(EGameState.gameover, theGame.GetGameState());
 		Assert.Single(Live("Multifoom(Clone)"));
 		Assert.Equal("Your planet was:\n\n<size=48>V. V. Smol</size>\n\nFinal Score | 20", Screen("UI_GameOver"));
+		// Fire still held from play leaves the screen up.
+		Engine.Run(0.5f);
+		input.SetButton("FireWeapon", false);
+		Assert.Equal(EGameState.gameover, theGame.GetGameState());
 
 		Fire();
 		Assert.Equal(EGameState.enter_name, theGame.GetGameState());

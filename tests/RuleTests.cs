@@ -34,6 +34,10 @@ public class RuleTests : GameTest
 			Assert.Equal(ETerrainType.grass, theWorld.GetTerrainForTile(x, 98));
 		}
 
+		// A lake on the map's corner keeps to the tiles inside it.
+		theWorld.ChangeAreaToTerrain(0, 1, ETerrainType.water);
+		Assert.Equal(ETerrainType.water, theWorld.GetTerrainForTile(0, 0));
+
 		int iBase = theWorld.GetIndexForTileVector(new Vector2(50, 60));
 		int[] aDeltas = { 200, 201, 1, -199, -200, -201, -1, 199 };
 		for (ECompassDirection dir = ECompassDirection.north; dir < ECompassDirection.MAX; dir++)

@@ -36,6 +36,7 @@ namespace Rewired
 	{
 		readonly Dictionary<string, float> dictAxes = new Dictionary<string, float>();
 		readonly Dictionary<string, bool> dictButtons = new Dictionary<string, bool>();
+		readonly Dictionary<string, int> dictPressFrames = new Dictionary<string, int>();
 
 		public Vector2 GetAxis2D(string xAction, string yAction)
 		{
@@ -50,10 +51,24 @@ namespace Rewired
 			return bDown;
 		}
 
+		/// <summary>Only during the frame after the host pressed the button.</summary>
+		public bool GetButtonDown(string action)
+		{
+			dictPressFrames.TryGetValue(action, out int iFrame);
+			return GetButton(action) && iFrame == Time.frameCount;
+		}
+
 		/// <summary>Host: holds an axis at a value from -1 to 1.</summary>
 		public void SetAxis(string action, float fValue) { dictAxes[action] = fValue; }
 
 		/// <summary>Host: holds or releases a button.</summary>
-		public void SetButton(string action, bool bDown) { dictButtons[action] = bDown; }
+		public void SetButton(string action, bool bDown)
+		{
+			if (bDown && !GetButton(action))
+			{
+				dictPressFrames[action] = Time.frameCount + 1;
+			}
+			dictButtons[action] = bDown;
+		}
 	}
 }

@@ -47,6 +47,7 @@ namespace UnityEngine
 			cameraMain = null;
 			exceptionCount = 0;
 			Time.time = 0f;
+			Time.frameCount = 0;
 			Input.Reset();
 			Physics2D.Reset();
 			PlayerPrefs.Load();
@@ -95,6 +96,7 @@ namespace UnityEngine
 		{
 			iFrame++;
 			Time.time = iFrame * fFrameTime;
+			Time.frameCount = iFrame;
 			Input.NextFrame();
 			RunPendingStarts();
 
