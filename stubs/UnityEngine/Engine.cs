@@ -27,7 +27,7 @@ namespace UnityEngine
 		static readonly Dictionary<(Type, string), MethodInfo> dictMethods = new Dictionary<(Type, string), MethodInfo>();
 		static readonly Dictionary<Type, FieldInfo[]> dictCopyFields = new Dictionary<Type, FieldInfo[]>();
 		static bool bLoaded;
-		static int iFrame;
+		internal static int iFrame;
 		static Camera cameraMain;
 
 		/// <summary>Exceptions thrown by scripts; like Unity, the loop logs them and goes on.</summary>
@@ -47,7 +47,6 @@ namespace UnityEngine
 			cameraMain = null;
 			exceptionCount = 0;
 			Time.time = 0f;
-			Time.frameCount = 0;
 			Input.Reset();
 			Physics2D.Reset();
 			PlayerPrefs.Load();
@@ -96,7 +95,6 @@ namespace UnityEngine
 		{
 			iFrame++;
 			Time.time = iFrame * fFrameTime;
-			Time.frameCount = iFrame;
 			Input.NextFrame();
 			RunPendingStarts();
 

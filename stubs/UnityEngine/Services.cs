@@ -10,7 +10,7 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float time { get; internal set; }
-		public static int frameCount { get; internal set; }
+		public static int frameCount { get { return Engine.iFrame; } }
 		public static float deltaTime { get { return Engine.fFrameTime; } }
 	}
 
